@@ -1,0 +1,12 @@
+using System.Text.RegularExpressions;
+
+namespace brimebex
+{
+    public static class TextFormatter
+    {
+        /// <summary>
+        /// 匹配一个换行符（\r\n、\n或\r）
+        /// </summary>
+        public static readonly Regex ReNewLine = new Regex(@"\r\n|\n|\r");
+    }
+}
