@@ -43,7 +43,7 @@ namespace MSDNConverter
         /// <returns></returns>
         public string ToXml()
         {
-            return brimebex.SerializationHelper.XmlSerialize(this);
+            return Common.SerializationHelper.XmlSerialize(this);
         }
 
         /// <summary>
@@ -53,7 +53,7 @@ namespace MSDNConverter
         /// <returns></returns>
         public static RawArticle FromXml(string xml)
         {
-            return brimebex.SerializationHelper.XmlDeserialize(typeof(RawArticle), xml) as RawArticle;
+            return Common.SerializationHelper.XmlDeserialize(typeof(RawArticle), xml) as RawArticle;
         }
 
         /// <summary>

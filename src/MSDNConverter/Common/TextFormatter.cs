@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace brimebex
+namespace Common
 {
     public static class TextFormatter
     {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Xml.Serialization;
 
-namespace brimebex
+namespace Common
 {
     public static class SerializationHelper
     {
