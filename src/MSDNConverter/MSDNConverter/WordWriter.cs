@@ -7,8 +7,8 @@ namespace MSDNConverter
 {
     public class WordWriter
     {
-        static object oTrue = (object)true;
-        static object oFalse = (object)false;
+        static object oTrue = true;
+        static object oFalse = false;
 
         private Microsoft.Office.Interop.Word.Application _word;
         private Microsoft.Office.Interop.Word.Document _doc;
@@ -129,9 +129,9 @@ namespace MSDNConverter
             Microsoft.Office.Interop.Word.Range range = _doc.Range(ref type, ref type);
             object objUpper = 1;
             object objLower = 9;
-            object objUpdateTable = "TableOfContents";
+            object objTableId = "TableOfContents";
             object missingValue = Type.Missing;
-            _doc.TablesOfContents.Add(range, ref oTrue, ref objUpper, ref objLower, ref missingValue, ref objUpdateTable, ref oTrue, ref oTrue, ref missingValue, ref oTrue, ref oTrue, ref oTrue);
+            _doc.TablesOfContents.Add(range, ref oTrue, ref objUpper, ref objLower, ref missingValue, ref objTableId, ref oTrue, ref oTrue, ref missingValue, ref oTrue, ref oTrue, ref oTrue);
         }
     }
 }
